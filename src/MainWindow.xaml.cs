@@ -266,6 +266,7 @@ namespace BartenderShot
         public void SetBattleWindow()
         {
             canvasMain.Children.Clear();
+            ListClassBullet.Clear();
 
             System.Uri uriMainWindow = new System.Uri("/005_Battle.xaml", UriKind.Relative);
             Frame frameMainWindow = new Frame();
@@ -790,11 +791,12 @@ namespace BartenderShot
                     }
                 }
 
-                // Stopping both battle timers ends movement and bullet updates, so this check is
-                // not repeated on later ticks. TimerSE and TimerMove keep running; TimerMove does
-                // nothing once Status is no longer Battle.
+                // Stopping all four battle timers ends movement, bullet updates and hit sounds, so
+                // this check is not repeated on later ticks and no timer runs into the next battle.
                 TimerBattle.Stop();
                 TimerBattleCommon.Stop();
+                TimerSE.Stop();
+                TimerMove.Stop();
                 this.FadeIn = true;
             }
 
@@ -808,6 +810,8 @@ namespace BartenderShot
                 this.win = false;
                 TimerBattle.Stop();
                 TimerBattleCommon.Stop();
+                TimerSE.Stop();
+                TimerMove.Stop();
                 this.FadeIn = true;
             }
         }
