@@ -267,6 +267,9 @@ namespace BartenderShot
         {
             canvasMain.Children.Clear();
             ListClassBullet.Clear();
+            // Window_KeyUp clears these only in Battle, so a key let go after the last battle ended
+            // would still read as held here.
+            _flagKeyDownA = _flagKeyDownW = _flagKeyDownS = _flagKeyDownD = FlagKeyDown = false;
 
             System.Uri uriMainWindow = new System.Uri("/005_Battle.xaml", UriKind.Relative);
             Frame frameMainWindow = new Frame();
