@@ -456,6 +456,8 @@ namespace BartenderShot
                 // tick creates it at height 0, and later ticks grow it.
                 if (fade.Children.Count == 1)
                 {
+                    // The reused cover captures input again; the last fade-in released it.
+                    fade.IsHitTestVisible = true;
                     var recFadeOut = fade.Children[fade.Children.Count - 1] as System.Windows.Shapes.Rectangle;
                     // Growth is 50 per tick and may overshoot the client height by up to 49. That
                     // is harmless because the rectangle only needs to cover the screen.
