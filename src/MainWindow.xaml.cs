@@ -452,12 +452,13 @@ namespace BartenderShot
             if (this.FadeOut || this.FadeOutFlag)
             {
                 this.FadeOutFlag = true;
+                // The cover captures mouse input while the screen changes, so clicks cannot
+                // reach the page underneath. Set on every fade, as the last fade-in released it.
+                fade.IsHitTestVisible = true;
                 // The fade canvas is expected to hold at most the one cover rectangle. The first
                 // tick creates it at height 0, and later ticks grow it.
                 if (fade.Children.Count == 1)
                 {
-                    // The reused cover captures input again; the last fade-in released it.
-                    fade.IsHitTestVisible = true;
                     var recFadeOut = fade.Children[fade.Children.Count - 1] as System.Windows.Shapes.Rectangle;
                     // Growth is 50 per tick and may overshoot the client height by up to 49. That
                     // is harmless because the rectangle only needs to cover the screen.
@@ -477,10 +478,6 @@ namespace BartenderShot
                 }
                 else
                 {
-                    // The cover captures mouse input while the screen changes, so clicks cannot
-                    // reach the page underneath.
-                    fade.IsHitTestVisible = true;
-
                     System.Windows.Shapes.Rectangle rectangle = new System.Windows.Shapes.Rectangle();
                     // maxWidth (1200) is wider than the 800 window, so the cover spans any client
                     // width here.
