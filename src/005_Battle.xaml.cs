@@ -7,7 +7,7 @@ using static BartenderShot.MainWindow;
 namespace BartenderShot
 {
     /// <summary>
-    /// _005_Battle.xaml の相互作用ロジック
+    /// 005_Battle.xaml の相互作用ロジック
     /// </summary>
     public partial class _005_Battle : Page
     {

@@ -7,7 +7,7 @@ using System.Windows.Media.Imaging;
 namespace BartenderShot
 {
     /// <summary>
-    /// _010_Result.xaml の相互作用ロジック
+    /// 010_Result.xaml の相互作用ロジック
     /// </summary>
     public partial class _010_Result : Page
     {

@@ -6,7 +6,7 @@ using System.Windows.Media;
 namespace BartenderShot
 {
     /// <summary>
-    /// 001_first.xaml の相互作用ロジック
+    /// 001_First.xaml の相互作用ロジック
     /// </summary>
     public partial class FirstPage : Page
     {
