@@ -71,7 +71,7 @@ namespace BartenderShot
             // The Tag carries the level number. A null Tag converts to 0, and a non-numeric string
             // throws.
             win.level = Convert.ToInt32(btn.Tag);
-            win.delegateTest = win.SetBattleWindow;
+            win.delegateFade = win.SetBattleWindow;
             win.FadeIn = true;
         }
 

@@ -78,7 +78,7 @@ namespace BartenderShot
             // Uses the same FadeOut, delegate, FadeIn sequence as the start page, with
             // SetMainWindow as the target.
             win.FadeOut = true;
-            win.delegateTest = win.SetMainWindow;
+            win.delegateFade = win.SetMainWindow;
             win.FadeIn = true;
         }
     }

@@ -75,8 +75,8 @@ namespace BartenderShot
         public bool FadeInFlag;
 
         //　そしてデリゲート
-        public DelegateTest delegateTest;
-        public delegate void DelegateTest();
+        public DelegateFade delegateFade;
+        public delegate void DelegateFade();
 
         // SE
         public bool flagPlaySE = false;
@@ -153,14 +153,14 @@ namespace BartenderShot
                 // 1/60 s is about 16.7 ms per tick. The fade below moves 50 pixels per tick, so an
                 // 800-pixel cover takes 16 ticks, about a quarter of a second.
                 timer.Interval = TimeSpan.FromSeconds(1.0 / 60.0);
-                timer.Tick += (x, s) => { TimerActionTest(); };
+                timer.Tick += (x, s) => { TimerActionFade(); };
                 this.Closing += (x, s) => { timer.Stop(); };
                 timer.Start();
 
                 // These three must be set together. The fade-out runs first, the delegate fires
                 // once the screen is fully black, and then the fade-in reveals the loaded menu.
                 FadeOut = true;
-                delegateTest = MainWindowContentRendered;
+                delegateFade = MainWindowContentRendered;
                 FadeIn = true;
             }
             catch (Exception ex)
@@ -229,7 +229,7 @@ namespace BartenderShot
                 }
             }
 
-            // 99 keeps canvasMain under the fade canvas, which TimerActionTest raises to 100 so
+            // 99 keeps canvasMain under the fade canvas, which TimerActionFade raises to 100 so
             // the black cover draws on top.
             Canvas.SetZIndex(canvasMain, 99);
             WindowStyle = WindowStyle.SingleBorderWindow;
@@ -445,7 +445,7 @@ namespace BartenderShot
         /// fade-out is active, the method returns before the pending delegate or the fade-in runs.
         /// This ordering guarantees that screen swaps happen only under a full black cover.
         /// </summary>
-        private void TimerActionTest()
+        private void TimerActionFade()
         {
             // FadeOutFlag keeps the branch running once started, even if FadeOut is cleared by
             // someone else mid-fade.
@@ -494,10 +494,10 @@ namespace BartenderShot
 
             // The delegate is cleared after one call, so each screen swap happens exactly once per
             // fade.
-            if (this.delegateTest != null)
+            if (this.delegateFade != null)
             {
-                this.delegateTest();
-                this.delegateTest = null;
+                this.delegateFade();
+                this.delegateFade = null;
             }
 
             if (this.FadeIn || this.FadeInFlag)
@@ -751,7 +751,7 @@ namespace BartenderShot
                 this.FadeOut = true;
                 // SetMainWindow is queued as the fade delegate, so the menu rebuild runs only once
                 // the screen is fully covered.
-                this.delegateTest = SetMainWindow;
+                this.delegateFade = SetMainWindow;
                 Status = Status.Menu;
                 this.win = true;
 
@@ -807,7 +807,7 @@ namespace BartenderShot
             if (vs_ri2 <= 0)
             {
                 this.FadeOut = true;
-                this.delegateTest = SetMainWindow;
+                this.delegateFade = SetMainWindow;
                 Status = Status.Menu;
                 this.win = false;
                 TimerBattle.Stop();
