@@ -50,8 +50,8 @@ namespace BartenderShot
                     btnResult005.Visibility = Visibility.Visible;
                 }
 
-                // win.win is reset only when a config exists.
-                win.win = false;
+                // win.isWin is reset only when a config exists.
+                win.isWin = false;
             }
         }
 

@@ -59,7 +59,7 @@ namespace BartenderShot
         public Status Status;
 
         // ゲームが終了したら勝利判定する
-        public bool win = false;
+        public bool isWin = false;
 
         // どのイメージを表示するか
         public int DisplayImageNumber = 0;
@@ -753,7 +753,7 @@ namespace BartenderShot
                 // the screen is fully covered.
                 this.delegateFade = SetMainWindow;
                 Status = Status.Menu;
-                this.win = true;
+                this.isWin = true;
 
                 // ここで勝ったら勝利ステージを解放
                 var configPath = PathConfigFile;
@@ -803,13 +803,13 @@ namespace BartenderShot
             }
 
             // Checked even after a win on the same tick. If both HP values reach 0 together, this
-            // later branch leaves win false.
+            // later branch leaves isWin false.
             if (vs_ri2 <= 0)
             {
                 this.FadeOut = true;
                 this.delegateFade = SetMainWindow;
                 Status = Status.Menu;
-                this.win = false;
+                this.isWin = false;
                 TimerBattle.Stop();
                 TimerBattleCommon.Stop();
                 TimerSE.Stop();
