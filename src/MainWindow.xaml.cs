@@ -552,7 +552,7 @@ namespace BartenderShot
             // "% 1" is always zero, so this block runs every tick.
             if (TimerCount % 1 == 0)
             {
-                var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
+                var bartender = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
 
                 #region 移動
                 var a = 0;
@@ -568,7 +568,7 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-10, 10);
 
-                var tempMargin = touChar.Margin;
+                var tempMargin = bartender.Margin;
                 var moveLeft = (int)tempMargin.Left + a;
                 var moveTop = (int)tempMargin.Top + b;
 
@@ -584,10 +584,10 @@ namespace BartenderShot
                     return;
                 }
 
-                touChar.Margin = new System.Windows.Thickness()
+                bartender.Margin = new System.Windows.Thickness()
                 {
-                    Left = touChar.Margin.Left + a,
-                    Top = touChar.Margin.Top + b,
+                    Left = bartender.Margin.Left + a,
+                    Top = bartender.Margin.Top + b,
                 };
                 #endregion
 
@@ -602,14 +602,14 @@ namespace BartenderShot
                         Width = 30,
                         Height = 30,
                         Fill = Brushes.Aqua,
-                        Margin = touChar.Margin
+                        Margin = bartender.Margin
                     };
                     classBullet.BartenderShot = true;
                     classBullet.Speed = 30;
                     // The target is only one pixel away from the spawn point. Since every bullet
                     // starts at the bartender's margin, the ±1 offsets just pick the direction:
                     // right-down, right, right-up, left-down, left and left-up.
-                    classBullet.Target = new System.Windows.Point(touChar.Margin.Left + 1, touChar.Margin.Top + 1);
+                    classBullet.Target = new System.Windows.Point(bartender.Margin.Left + 1, bartender.Margin.Top + 1);
                     classBullet.SetVec = false;
 
                     ListClassBullet.Add(classBullet);
@@ -624,11 +624,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet1.BartenderShot = true;
                         classBullet1.Speed = 30;
-                        classBullet1.Target = new System.Windows.Point(touChar.Margin.Left + 1, touChar.Margin.Top + 0);
+                        classBullet1.Target = new System.Windows.Point(bartender.Margin.Left + 1, bartender.Margin.Top + 0);
                         classBullet1.SetVec = false;
 
                         ListClassBullet.Add(classBullet1);
@@ -645,11 +645,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet2.BartenderShot = true;
                         classBullet2.Speed = 30;
-                        classBullet2.Target = new System.Windows.Point(touChar.Margin.Left + 1, touChar.Margin.Top - 1);
+                        classBullet2.Target = new System.Windows.Point(bartender.Margin.Left + 1, bartender.Margin.Top - 1);
                         classBullet2.SetVec = false;
 
                         ListClassBullet.Add(classBullet2);
@@ -665,11 +665,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet3.BartenderShot = true;
                         classBullet3.Speed = 30;
-                        classBullet3.Target = new System.Windows.Point(touChar.Margin.Left - 1, touChar.Margin.Top + 1);
+                        classBullet3.Target = new System.Windows.Point(bartender.Margin.Left - 1, bartender.Margin.Top + 1);
                         classBullet3.SetVec = false;
 
                         ListClassBullet.Add(classBullet3);
@@ -685,11 +685,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet4.BartenderShot = true;
                         classBullet4.Speed = 30;
-                        classBullet4.Target = new System.Windows.Point(touChar.Margin.Left - 1, touChar.Margin.Top + 0);
+                        classBullet4.Target = new System.Windows.Point(bartender.Margin.Left - 1, bartender.Margin.Top + 0);
                         classBullet4.SetVec = false;
 
                         ListClassBullet.Add(classBullet4);
@@ -705,11 +705,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet5.BartenderShot = true;
                         classBullet5.Speed = 30;
-                        classBullet5.Target = new System.Windows.Point(touChar.Margin.Left - 1, touChar.Margin.Top - 1);
+                        classBullet5.Target = new System.Windows.Point(bartender.Margin.Left - 1, bartender.Margin.Top - 1);
                         classBullet5.SetVec = false;
 
                         ListClassBullet.Add(classBullet5);
@@ -836,7 +836,7 @@ namespace BartenderShot
             this.TimerCount += 1;
             if (TimerCount % 1 == 0)
             {
-                var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
+                var bartender = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
 
                 #region 移動
                 var a = 0;
@@ -849,7 +849,7 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-30, 30);
 
-                var tempMargin = touChar.Margin;
+                var tempMargin = bartender.Margin;
                 var moveLeft = (int)tempMargin.Left + a;
                 var moveTop = (int)tempMargin.Top + b;
 
@@ -862,10 +862,10 @@ namespace BartenderShot
                     return;
                 }
 
-                touChar.Margin = new System.Windows.Thickness()
+                bartender.Margin = new System.Windows.Thickness()
                 {
-                    Left = touChar.Margin.Left + a,
-                    Top = touChar.Margin.Top + b,
+                    Left = bartender.Margin.Left + a,
+                    Top = bartender.Margin.Top + b,
                 };
                 #endregion
 
@@ -882,11 +882,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet.BartenderShot = true;
                         classBullet.Speed = 30;
-                        classBullet.Target = new System.Windows.Point(touChar.Margin.Left + 1, touChar.Margin.Top + 1);
+                        classBullet.Target = new System.Windows.Point(bartender.Margin.Left + 1, bartender.Margin.Top + 1);
                         classBullet.SetVec = false;
 
                         ListClassBullet.Add(classBullet);
@@ -903,13 +903,13 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet1.BartenderShot = true;
                         classBullet1.Speed = 30;
                         // This day's six directions differ from day 1's: straight up and straight
                         // down replace straight left and right.
-                        classBullet1.Target = new System.Windows.Point(touChar.Margin.Left + 0, touChar.Margin.Top - 1);
+                        classBullet1.Target = new System.Windows.Point(bartender.Margin.Left + 0, bartender.Margin.Top - 1);
                         classBullet1.SetVec = false;
 
                         ListClassBullet.Add(classBullet1);
@@ -926,11 +926,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet2.BartenderShot = true;
                         classBullet2.Speed = 30;
-                        classBullet2.Target = new System.Windows.Point(touChar.Margin.Left + 1, touChar.Margin.Top - 1);
+                        classBullet2.Target = new System.Windows.Point(bartender.Margin.Left + 1, bartender.Margin.Top - 1);
                         classBullet2.SetVec = false;
 
                         ListClassBullet.Add(classBullet2);
@@ -947,11 +947,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet3.BartenderShot = true;
                         classBullet3.Speed = 30;
-                        classBullet3.Target = new System.Windows.Point(touChar.Margin.Left - 1, touChar.Margin.Top + 1);
+                        classBullet3.Target = new System.Windows.Point(bartender.Margin.Left - 1, bartender.Margin.Top + 1);
                         classBullet3.SetVec = false;
 
                         ListClassBullet.Add(classBullet3);
@@ -968,11 +968,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet4.BartenderShot = true;
                         classBullet4.Speed = 30;
-                        classBullet4.Target = new System.Windows.Point(touChar.Margin.Left - 0, touChar.Margin.Top + 1);
+                        classBullet4.Target = new System.Windows.Point(bartender.Margin.Left - 0, bartender.Margin.Top + 1);
                         classBullet4.SetVec = false;
 
                         ListClassBullet.Add(classBullet4);
@@ -989,11 +989,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet5.BartenderShot = true;
                         classBullet5.Speed = 30;
-                        classBullet5.Target = new System.Windows.Point(touChar.Margin.Left - 1, touChar.Margin.Top - 1);
+                        classBullet5.Target = new System.Windows.Point(bartender.Margin.Left - 1, bartender.Margin.Top - 1);
                         classBullet5.SetVec = false;
 
                         ListClassBullet.Add(classBullet5);
@@ -1035,7 +1035,7 @@ namespace BartenderShot
             this.TimerCount += 1;
             if (TimerCount % 1 == 0)
             {
-                var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
+                var bartender = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
 
                 #region 移動
                 var a = 0;
@@ -1046,7 +1046,7 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-5, 5);
 
-                var tempMargin = touChar.Margin;
+                var tempMargin = bartender.Margin;
                 var moveLeft = (int)tempMargin.Left + a;
                 var moveTop = (int)tempMargin.Top + b;
 
@@ -1059,10 +1059,10 @@ namespace BartenderShot
                     return;
                 }
 
-                touChar.Margin = new System.Windows.Thickness()
+                bartender.Margin = new System.Windows.Thickness()
                 {
-                    Left = touChar.Margin.Left + a,
-                    Top = touChar.Margin.Top + b,
+                    Left = bartender.Margin.Left + a,
+                    Top = bartender.Margin.Top + b,
                 };
                 #endregion
 
@@ -1085,7 +1085,7 @@ namespace BartenderShot
                             Width = 60,
                             Height = 20,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         // BulletKind.Rec routes this bullet to MoveRectangle and CheckAttackRec in
                         // the common timer; an Ellipse is never created for it.
@@ -1094,7 +1094,7 @@ namespace BartenderShot
                         // Speed 8 against 30 for the round bullets makes these last longer on
                         // screen.
                         classBullet5.Speed = 8;
-                        classBullet5.Target = new System.Windows.Point(touChar.Margin.Left + num1, touChar.Margin.Top + num2);
+                        classBullet5.Target = new System.Windows.Point(bartender.Margin.Left + num1, bartender.Margin.Top + num2);
                         classBullet5.SetVec = false;
                         ListClassBullet.Add(classBullet5);
 
@@ -1136,10 +1136,10 @@ namespace BartenderShot
             this.TimerCount += 1;
             if (TimerCount % 1 == 0)
             {
-                var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
+                var bartender = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
                 // The player sprite is looked up here because this day aims at the player rather
                 // than in fixed directions.
-                var touChar2 = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
 
                 #region 移動
                 var a = 0;
@@ -1153,7 +1153,7 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-30, 30);
 
-                var tempMargin = touChar.Margin;
+                var tempMargin = bartender.Margin;
                 var moveLeft = (int)tempMargin.Left + a;
                 var moveTop = (int)tempMargin.Top + b;
 
@@ -1166,10 +1166,10 @@ namespace BartenderShot
                     return;
                 }
 
-                touChar.Margin = new System.Windows.Thickness()
+                bartender.Margin = new System.Windows.Thickness()
                 {
-                    Left = touChar.Margin.Left + a,
-                    Top = touChar.Margin.Top + b,
+                    Left = bartender.Margin.Left + a,
+                    Top = bartender.Margin.Top + b,
                 };
                 #endregion
 
@@ -1184,13 +1184,13 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet5.BartenderShot = true;
                         classBullet5.Speed = 30;
                         // Aims at the player's centre: margin plus half the width, with Width also
                         // used for the vertical half since the sprite is 30 by 30.
-                        classBullet5.Target = new System.Windows.Point(touChar2.Margin.Left + touChar2.Width / 2, touChar2.Margin.Top + touChar2.Width / 2);
+                        classBullet5.Target = new System.Windows.Point(maou.Margin.Left + maou.Width / 2, maou.Margin.Top + maou.Width / 2);
                         classBullet5.SetVec = false;
                         ListClassBullet.Add(classBullet5);
 
@@ -1245,7 +1245,7 @@ namespace BartenderShot
             this.TimerCount += 1;
             if (TimerCount % 1 == 0)
             {
-                var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
+                var bartender = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartender));
 
                 #region 移動
                 var a = 0;
@@ -1258,7 +1258,7 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-5, 5);
 
-                var tempMargin = touChar.Margin;
+                var tempMargin = bartender.Margin;
                 var moveLeft = (int)tempMargin.Left + a;
                 var moveTop = (int)tempMargin.Top + b;
 
@@ -1271,10 +1271,10 @@ namespace BartenderShot
                     return;
                 }
 
-                touChar.Margin = new System.Windows.Thickness()
+                bartender.Margin = new System.Windows.Thickness()
                 {
-                    Left = touChar.Margin.Left + a,
-                    Top = touChar.Margin.Top + b,
+                    Left = bartender.Margin.Left + a,
+                    Top = bartender.Margin.Top + b,
                 };
                 #endregion
 
@@ -1294,12 +1294,12 @@ namespace BartenderShot
                             Width = 60,
                             Height = 20,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet5.BulletKind = BulletKind.Rec;
                         classBullet5.BartenderShot = true;
                         classBullet5.Speed = 8;
-                        classBullet5.Target = new System.Windows.Point(touChar.Margin.Left + num1, touChar.Margin.Top + num2);
+                        classBullet5.Target = new System.Windows.Point(bartender.Margin.Left + num1, bartender.Margin.Top + num2);
                         classBullet5.SetVec = false;
                         ListClassBullet.Add(classBullet5);
 
@@ -1314,11 +1314,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet1.BartenderShot = true;
                         classBullet1.Speed = 30;
-                        classBullet1.Target = new System.Windows.Point(touChar.Margin.Left + 1, touChar.Margin.Top + 1);
+                        classBullet1.Target = new System.Windows.Point(bartender.Margin.Left + 1, bartender.Margin.Top + 1);
                         classBullet1.SetVec = false;
 
                         ListClassBullet.Add(classBullet1);
@@ -1335,11 +1335,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet2.BartenderShot = true;
                         classBullet2.Speed = 30;
-                        classBullet2.Target = new System.Windows.Point(touChar.Margin.Left + 1, touChar.Margin.Top + 0);
+                        classBullet2.Target = new System.Windows.Point(bartender.Margin.Left + 1, bartender.Margin.Top + 0);
                         classBullet2.SetVec = false;
 
                         ListClassBullet.Add(classBullet2);
@@ -1355,11 +1355,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet3.BartenderShot = true;
                         classBullet3.Speed = 30;
-                        classBullet3.Target = new System.Windows.Point(touChar.Margin.Left + 1, touChar.Margin.Top - 1);
+                        classBullet3.Target = new System.Windows.Point(bartender.Margin.Left + 1, bartender.Margin.Top - 1);
                         classBullet3.SetVec = false;
 
                         ListClassBullet.Add(classBullet3);
@@ -1375,11 +1375,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet4.BartenderShot = true;
                         classBullet4.Speed = 30;
-                        classBullet4.Target = new System.Windows.Point(touChar.Margin.Left - 1, touChar.Margin.Top + 1);
+                        classBullet4.Target = new System.Windows.Point(bartender.Margin.Left - 1, bartender.Margin.Top + 1);
                         classBullet4.SetVec = false;
 
                         ListClassBullet.Add(classBullet4);
@@ -1395,11 +1395,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet5.BartenderShot = true;
                         classBullet5.Speed = 30;
-                        classBullet5.Target = new System.Windows.Point(touChar.Margin.Left - 1, touChar.Margin.Top + 0);
+                        classBullet5.Target = new System.Windows.Point(bartender.Margin.Left - 1, bartender.Margin.Top + 0);
                         classBullet5.SetVec = false;
 
                         ListClassBullet.Add(classBullet5);
@@ -1415,11 +1415,11 @@ namespace BartenderShot
                             Width = 30,
                             Height = 30,
                             Fill = Brushes.Aqua,
-                            Margin = touChar.Margin
+                            Margin = bartender.Margin
                         };
                         classBullet5.BartenderShot = true;
                         classBullet5.Speed = 30;
-                        classBullet5.Target = new System.Windows.Point(touChar.Margin.Left - 1, touChar.Margin.Top - 1);
+                        classBullet5.Target = new System.Windows.Point(bartender.Margin.Left - 1, bartender.Margin.Top - 1);
                         classBullet5.SetVec = false;
 
                         ListClassBullet.Add(classBullet5);
@@ -1536,109 +1536,109 @@ namespace BartenderShot
                     // order A, W, S, D wins: A+D moves left.
                     if (_flagKeyDownA && _flagKeyDownW)
                     {
-                        var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
-                        if (touChar == null)
+                        var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                        if (maou == null)
                         {
                             return;
                         }
                         // The new Thickness keeps only Left and Top. Positions throughout are
                         // carried in Margin, not Canvas.Left/Top, and no bound is applied to the
                         // player.
-                        touChar.Margin = new System.Windows.Thickness()
+                        maou.Margin = new System.Windows.Thickness()
                         {
-                            Left = touChar.Margin.Left - 10,
-                            Top = touChar.Margin.Top - 10,
+                            Left = maou.Margin.Left - 10,
+                            Top = maou.Margin.Top - 10,
                         };
                     }
                     else if (_flagKeyDownW && _flagKeyDownD)
                     {
-                        var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
-                        if (touChar == null)
+                        var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                        if (maou == null)
                         {
                             return;
                         }
-                        touChar.Margin = new System.Windows.Thickness()
+                        maou.Margin = new System.Windows.Thickness()
                         {
-                            Left = touChar.Margin.Left + 10,
-                            Top = touChar.Margin.Top - 10,
+                            Left = maou.Margin.Left + 10,
+                            Top = maou.Margin.Top - 10,
                         };
                     }
                     else if (_flagKeyDownD && _flagKeyDownS)
                     {
-                        var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
-                        if (touChar == null)
+                        var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                        if (maou == null)
                         {
                             return;
                         }
-                        touChar.Margin = new System.Windows.Thickness()
+                        maou.Margin = new System.Windows.Thickness()
                         {
-                            Left = touChar.Margin.Left + 10,
-                            Top = touChar.Margin.Top + 10,
+                            Left = maou.Margin.Left + 10,
+                            Top = maou.Margin.Top + 10,
                         };
                     }
                     else if (_flagKeyDownS && _flagKeyDownA)
                     {
-                        var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
-                        if (touChar == null)
+                        var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                        if (maou == null)
                         {
                             return;
                         }
-                        touChar.Margin = new System.Windows.Thickness()
+                        maou.Margin = new System.Windows.Thickness()
                         {
-                            Left = touChar.Margin.Left - 10,
-                            Top = touChar.Margin.Top + 10,
+                            Left = maou.Margin.Left - 10,
+                            Top = maou.Margin.Top + 10,
                         };
                     }
                     else if (_flagKeyDownA)
                     {
-                        var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
-                        if (touChar == null)
+                        var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                        if (maou == null)
                         {
                             return;
                         }
-                        touChar.Margin = new System.Windows.Thickness()
+                        maou.Margin = new System.Windows.Thickness()
                         {
-                            Left = touChar.Margin.Left - 10,
-                            Top = touChar.Margin.Top,
+                            Left = maou.Margin.Left - 10,
+                            Top = maou.Margin.Top,
                         };
                     }
                     else if (_flagKeyDownW)
                     {
-                        var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
-                        if (touChar == null)
+                        var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                        if (maou == null)
                         {
                             return;
                         }
-                        touChar.Margin = new System.Windows.Thickness()
+                        maou.Margin = new System.Windows.Thickness()
                         {
-                            Left = touChar.Margin.Left,
-                            Top = touChar.Margin.Top - 10,
+                            Left = maou.Margin.Left,
+                            Top = maou.Margin.Top - 10,
                         };
                     }
                     else if (_flagKeyDownS)
                     {
-                        var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
-                        if (touChar == null)
+                        var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                        if (maou == null)
                         {
                             return;
                         }
-                        touChar.Margin = new System.Windows.Thickness()
+                        maou.Margin = new System.Windows.Thickness()
                         {
-                            Left = touChar.Margin.Left,
-                            Top = touChar.Margin.Top + 10,
+                            Left = maou.Margin.Left,
+                            Top = maou.Margin.Top + 10,
                         };
                     }
                     else if (_flagKeyDownD)
                     {
-                        var touChar = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
-                        if (touChar == null)
+                        var maou = ((Ellipse)LogicalTreeHelper.FindLogicalNode(canvasMain, NameMaou));
+                        if (maou == null)
                         {
                             return;
                         }
-                        touChar.Margin = new System.Windows.Thickness()
+                        maou.Margin = new System.Windows.Thickness()
                         {
-                            Left = touChar.Margin.Left + 10,
-                            Top = touChar.Margin.Top,
+                            Left = maou.Margin.Left + 10,
+                            Top = maou.Margin.Top,
                         };
                     }
 
