@@ -536,16 +536,16 @@ namespace BartenderShot
         /// </summary>
         private void TimerBattle001()
         {
-            var ri = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
-            var ri2 = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
+            var bartenderHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
+            var yourHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
             // If the HP blocks are gone, the battle screen has been replaced, so the tick does
             // nothing.
-            if (ri == null || ri2 == null)
+            if (bartenderHp == null || yourHp == null)
             {
                 return;
             }
             // The 0 selects ClearDay1 when the bartender's HP reaches 0.
-            this.BattleCommonProcess(ri, ri2, 0);
+            this.BattleCommonProcess(bartenderHp, yourHp, 0);
 
 
             this.TimerCount += 1;
@@ -739,14 +739,14 @@ namespace BartenderShot
         /// <summary>
         /// タイマーバトル共通ロジック
         /// </summary>
-        private void BattleCommonProcess(TextBlock ri, TextBlock ri2, int number)
+        private void BattleCommonProcess(TextBlock bartenderHp, TextBlock yourHp, int number)
         {
             // Convert.ToInt32 throws if the HP text is not an integer, so HP blocks must hold only
             // digits and a leading minus sign.
-            var vs_ri = Convert.ToInt32(ri.Text);
-            var vs_ri2 = Convert.ToInt32(ri2.Text);
+            var bartenderHpValue = Convert.ToInt32(bartenderHp.Text);
+            var yourHpValue = Convert.ToInt32(yourHp.Text);
 
-            if (vs_ri <= 0)
+            if (bartenderHpValue <= 0)
             {
                 this.FadeOut = true;
                 // SetMainWindow is queued as the fade delegate, so the menu rebuild runs only once
@@ -804,7 +804,7 @@ namespace BartenderShot
 
             // Checked even after a win on the same tick. If both HP values reach 0 together, this
             // later branch leaves isWin false.
-            if (vs_ri2 <= 0)
+            if (yourHpValue <= 0)
             {
                 this.FadeOut = true;
                 this.delegateFade = SetMainWindow;
@@ -824,14 +824,14 @@ namespace BartenderShot
         /// </summary>
         private void TimerBattle002()
         {
-            var ri = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
-            var ri2 = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
-            if (ri == null || ri2 == null)
+            var bartenderHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
+            var yourHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
+            if (bartenderHp == null || yourHp == null)
             {
                 return;
             }
             // The 1 selects ClearDay2 on a win.
-            this.BattleCommonProcess(ri, ri2, 1);
+            this.BattleCommonProcess(bartenderHp, yourHp, 1);
 
             this.TimerCount += 1;
             if (TimerCount % 1 == 0)
@@ -1023,14 +1023,14 @@ namespace BartenderShot
         /// </summary>
         private void TimerBattle003()
         {
-            var ri = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
-            var ri2 = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
-            if (ri == null || ri2 == null)
+            var bartenderHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
+            var yourHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
+            if (bartenderHp == null || yourHp == null)
             {
                 return;
             }
             // The 2 selects ClearDay3 on a win.
-            BattleCommonProcess(ri, ri2, 2);
+            BattleCommonProcess(bartenderHp, yourHp, 2);
 
             this.TimerCount += 1;
             if (TimerCount % 1 == 0)
@@ -1123,14 +1123,14 @@ namespace BartenderShot
         /// </summary>
         private void TimerBattle004()
         {
-            var ri = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
-            var ri2 = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
-            if (ri == null || ri2 == null)
+            var bartenderHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
+            var yourHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
+            if (bartenderHp == null || yourHp == null)
             {
                 return;
             }
             // The 3 selects ClearDay4 on a win.
-            BattleCommonProcess(ri, ri2, 3);
+            BattleCommonProcess(bartenderHp, yourHp, 3);
 
 
             this.TimerCount += 1;
@@ -1233,14 +1233,14 @@ namespace BartenderShot
         /// </summary>
         private void TimerBattle005()
         {
-            var ri = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
-            var ri2 = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
-            if (ri == null || ri2 == null)
+            var bartenderHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameBartenderHp));
+            var yourHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, NameYourHp));
+            if (bartenderHp == null || yourHp == null)
             {
                 return;
             }
             // The 4 selects ClearDay5 on a win.
-            BattleCommonProcess(ri, ri2, 4);
+            BattleCommonProcess(bartenderHp, yourHp, 4);
 
             this.TimerCount += 1;
             if (TimerCount % 1 == 0)
@@ -1725,20 +1725,20 @@ namespace BartenderShot
         /// </summary>
         private void CheckAttack(ClassBullet classBullet)
         {
-            var vsX = "";
-            var vsY = "";
+            string nameTarget;
+            string nameTargetHp;
             if (classBullet.BartenderShot)
             {
-                vsX = NameMaou;
-                vsY = NameYourHp;
+                nameTarget = NameMaou;
+                nameTargetHp = NameYourHp;
             }
             else
             {
-                vsX = NameBartender;
-                vsY = NameBartenderHp;
+                nameTarget = NameBartender;
+                nameTargetHp = NameBartenderHp;
             }
             Ellipse ellipse = new Ellipse();
-            ellipse = (Ellipse)LogicalTreeHelper.FindLogicalNode(this.canvasMain, vsX);
+            ellipse = (Ellipse)LogicalTreeHelper.FindLogicalNode(this.canvasMain, nameTarget);
 
             // Distance is measured between top-left margins, not centres. For equal sizes that
             // equals the centre distance, but an 80-wide player shot is effectively offset by 25
@@ -1751,13 +1751,13 @@ namespace BartenderShot
             // circles, 40 + 15 = 55 for the large shot.
             if (c <= classBullet.Ellipse.Width / 2 + ellipse.Width / 2)
             {
-                var ri = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, vsY));
+                var targetHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, nameTargetHp));
 
-                int vs_ri = Convert.ToInt32(ri.Text);
+                int targetHpValue = Convert.ToInt32(targetHp.Text);
 
                 // Subtracting one per overlapping frame can drive HP below 0. BattleCommonProcess
                 // treats any value of 0 or less as defeat.
-                ri.Text = (vs_ri - 1).ToString();
+                targetHp.Text = (targetHpValue - 1).ToString();
                 flagPlaySE = true;
                 se = SE.Battle001;
             }
@@ -1770,20 +1770,20 @@ namespace BartenderShot
         /// </summary>
         private void CheckAttackRec(ClassBullet classBullet)
         {
-            var vsX = "";
-            var vsY = "";
+            string nameTarget;
+            string nameTargetHp;
             if (classBullet.BartenderShot)
             {
-                vsX = NameMaou;
-                vsY = NameYourHp;
+                nameTarget = NameMaou;
+                nameTargetHp = NameYourHp;
             }
             else
             {
-                vsX = NameBartender;
-                vsY = NameBartenderHp;
+                nameTarget = NameBartender;
+                nameTargetHp = NameBartenderHp;
             }
             Ellipse ellipse = new Ellipse();
-            ellipse = (Ellipse)LogicalTreeHelper.FindLogicalNode(this.canvasMain, vsX);
+            ellipse = (Ellipse)LogicalTreeHelper.FindLogicalNode(this.canvasMain, nameTarget);
 
             var a = classBullet.Rectangle.Margin.Left - ellipse.Margin.Left;
             // The vertical term shifts the rectangle's top by Height / 2 - Width / 2: 10 - 30 =
@@ -1792,11 +1792,11 @@ namespace BartenderShot
             var c = Math.Sqrt(a * a + b * b);
             if (c <= classBullet.Rectangle.Width / 2 + ellipse.Width / 2)
             {
-                var ri = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, vsY));
+                var targetHp = ((TextBlock)LogicalTreeHelper.FindLogicalNode(canvasMain, nameTargetHp));
 
-                int vs_ri = Convert.ToInt32(ri.Text);
+                int targetHpValue = Convert.ToInt32(targetHp.Text);
 
-                ri.Text = (vs_ri - 1).ToString();
+                targetHp.Text = (targetHpValue - 1).ToString();
                 flagPlaySE = true;
                 se = SE.Battle001;
             }
