@@ -25,7 +25,7 @@ namespace BartenderShot
                 return;
             }
 
-            Config? config = win.config as Config;
+            Config? config = win.config;
 
             if (config is not null)
             {

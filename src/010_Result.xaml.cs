@@ -73,8 +73,6 @@ namespace BartenderShot
                 return;
             }
 
-            Button btn = sender as Button;
-
             // Uses the same FadeOut, delegate, FadeIn sequence as the start page, with
             // SetMainWindow as the target.
             win.FadeOut = true;

@@ -568,9 +568,8 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-10, 10);
 
-                var tempMargin = bartender.Margin;
-                var moveLeft = (int)tempMargin.Left + a;
-                var moveTop = (int)tempMargin.Top + b;
+                var moveLeft = (int)bartender.Margin.Left + a;
+                var moveTop = (int)bartender.Margin.Top + b;
 
                 // A step that would leave the 10-pixel margin from the client edges ends the tick
                 // early. That tick then also skips firing and the counter reset; the reset still
@@ -849,9 +848,8 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-30, 30);
 
-                var tempMargin = bartender.Margin;
-                var moveLeft = (int)tempMargin.Left + a;
-                var moveTop = (int)tempMargin.Top + b;
+                var moveLeft = (int)bartender.Margin.Left + a;
+                var moveTop = (int)bartender.Margin.Top + b;
 
                 if (moveLeft < 10 || moveLeft > sizeClientWinWidth - 10)
                 {
@@ -1046,9 +1044,8 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-5, 5);
 
-                var tempMargin = bartender.Margin;
-                var moveLeft = (int)tempMargin.Left + a;
-                var moveTop = (int)tempMargin.Top + b;
+                var moveLeft = (int)bartender.Margin.Left + a;
+                var moveTop = (int)bartender.Margin.Top + b;
 
                 if (moveLeft < 10 || moveLeft > sizeClientWinWidth - 10)
                 {
@@ -1153,9 +1150,8 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-30, 30);
 
-                var tempMargin = bartender.Margin;
-                var moveLeft = (int)tempMargin.Left + a;
-                var moveTop = (int)tempMargin.Top + b;
+                var moveLeft = (int)bartender.Margin.Left + a;
+                var moveTop = (int)bartender.Margin.Top + b;
 
                 if (moveLeft < 10 || moveLeft > sizeClientWinWidth - 10)
                 {
@@ -1258,9 +1254,8 @@ namespace BartenderShot
                 //int Y軸
                 b = random.Next(-5, 5);
 
-                var tempMargin = bartender.Margin;
-                var moveLeft = (int)tempMargin.Left + a;
-                var moveTop = (int)tempMargin.Top + b;
+                var moveLeft = (int)bartender.Margin.Left + a;
+                var moveTop = (int)bartender.Margin.Top + b;
 
                 if (moveLeft < 10 || moveLeft > sizeClientWinWidth - 10)
                 {
@@ -1737,8 +1732,7 @@ namespace BartenderShot
                 nameTarget = NameBartender;
                 nameTargetHp = NameBartenderHp;
             }
-            Ellipse ellipse = new Ellipse();
-            ellipse = (Ellipse)LogicalTreeHelper.FindLogicalNode(this.canvasMain, nameTarget);
+            var ellipse = (Ellipse)LogicalTreeHelper.FindLogicalNode(this.canvasMain, nameTarget);
 
             // Distance is measured between top-left margins, not centres. For equal sizes that
             // equals the centre distance, but an 80-wide player shot is effectively offset by 25
@@ -1782,8 +1776,7 @@ namespace BartenderShot
                 nameTarget = NameBartender;
                 nameTargetHp = NameBartenderHp;
             }
-            Ellipse ellipse = new Ellipse();
-            ellipse = (Ellipse)LogicalTreeHelper.FindLogicalNode(this.canvasMain, nameTarget);
+            var ellipse = (Ellipse)LogicalTreeHelper.FindLogicalNode(this.canvasMain, nameTarget);
 
             var a = classBullet.Rectangle.Margin.Left - ellipse.Margin.Left;
             // The vertical term shifts the rectangle's top by Height / 2 - Width / 2: 10 - 30 =
@@ -2154,7 +2147,7 @@ namespace BartenderShot
             // Paths resolve against the current directory, not the executable's folder, so the
             // sounds are found only when the game starts in its own folder. Every unknown value
             // falls back to bat18.wav.
-            var fileName = System.IO.Path.Combine(System.Environment.CurrentDirectory, @"resource/bat18.wav");
+            string fileName;
             switch (noSE)
             {
                 case SE.Battle001:
