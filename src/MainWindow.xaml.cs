@@ -1193,25 +1193,24 @@ namespace BartenderShot
                         canvasMain.Children.Add(classBullet5.Ellipse);
                     }
 
-                    // The index pairs from Select are not used. The fan angle comes from index2,
-                    // which counts only the bullets set in this pass.
-                    var ListVec = ListClassBullet.Where(x => x.BartenderShot).Select((value, index) => new { value, index });
-                    var index2 = -1;
-                    foreach (var item in ListVec)
+                    // The fan angle comes from index, which counts only the bullets set in this
+                    // pass.
+                    var index = -1;
+                    foreach (var item in ListClassBullet.Where(x => x.BartenderShot))
                     {
-                        if (!item.value.SetVec)
+                        if (!item.SetVec)
                         {
-                            item.value.Set();
+                            item.Set();
                             // Math.Cos and Math.Sin take radians, so the steps are -5, 0, 5, 10,
                             // 15 and 20 radians for the six new bullets, not degrees. The first
                             // bullet turns by -5, and the second keeps its aimed direction.
-                            var angle = index2 * 5;
-                            item.value.Vec = new System.Windows.Point()
+                            var angle = index * 5;
+                            item.Vec = new System.Windows.Point()
                             {
-                                X = item.value.Vec.X * Math.Cos(angle) - item.value.Vec.Y * Math.Sin(angle),
-                                Y = item.value.Vec.X * Math.Sin(angle) + item.value.Vec.Y * Math.Cos(angle),
+                                X = item.Vec.X * Math.Cos(angle) - item.Vec.Y * Math.Sin(angle),
+                                Y = item.Vec.X * Math.Sin(angle) + item.Vec.Y * Math.Cos(angle),
                             };
-                            index2++;
+                            index++;
                         }
                     }
                 }
