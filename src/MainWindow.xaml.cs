@@ -375,7 +375,7 @@ namespace BartenderShot
                 Height = 150,
             };
 
-            Label lableBartender = new Label()
+            Label labelBartender = new Label()
             {
                 Content = level == 0 ? "バーテンダー「アホな勝負をしかけやがって……。" + Environment.NewLine + "元勇者の力を見せてやるとしよう」" : level == 1 ? "バーテンダー「今日も来やがって……。" + Environment.NewLine + "もう油断はないね」" : level == 2 ? "バーテンダー「またかよ！" + Environment.NewLine + "今度こそは……！」" : level == 3 ? "バーテンダー「何度も来やがって！" + Environment.NewLine + "今回で終わりだ！」" : level == 4 ? "バーテンダー「……ハア！まったく！" + Environment.NewLine + "お前の下半身はどうなっている！」" : null
                 ,
@@ -428,7 +428,7 @@ namespace BartenderShot
                 }
             };
 
-            stackPanel.Children.Add(lableBartender);
+            stackPanel.Children.Add(labelBartender);
             stackPanel.Children.Add(buttonStart);
 
             canvasMain.Children.Add(textBlockBartenderHp);
